@@ -1,0 +1,9 @@
+/// <summary>
+/// Stored by integer value; append new kinds rather than reorder.
+/// </summary>
+public enum InputType
+{
+    Press,
+    Hold,
+    Release
+}

@@ -1,0 +1,89 @@
+using UnityEngine;
+
+/// <summary>
+/// Jitters local position around the spot saved by Wake, with the curve damping the offset over
+/// duration.
+/// </summary>
+public class Shaker : MonoBehaviour
+{
+    public Vector2 intensity;
+    public float duration;
+    private float time;
+
+    public float shakeDelay;
+    private float shakeTime;
+
+    public AnimationCurve curve;
+
+    private Vector3 originPos;
+    new private Transform transform;
+    private RectTransform rectTransform;
+
+    private bool shaking;
+
+    private void Awake()
+    {
+        transform = GetComponent<Transform>();
+        rectTransform = GetComponent<RectTransform>();
+    }
+
+    private void LateUpdate()
+    {
+        if (shaking)
+        {
+            time += Time.deltaTime;
+            shakeTime += Time.deltaTime;
+            if (shakeTime >= shakeDelay)
+            {
+                var offset = new Vector3(Random.Range(-intensity.x, intensity.x), Random.Range(-intensity.y, intensity.y), 0);
+                // A curve value of 1 pulls the offset fully back to the origin.
+                offset.x = Mathf.Lerp(offset.x, 0, curve.Evaluate(time / duration));
+                offset.y = Mathf.Lerp(offset.y, 0, curve.Evaluate(time / duration));
+                if (rectTransform != null)
+                {
+                    rectTransform.localPosition = originPos + offset;
+                }
+                else
+                {
+                    transform.localPosition = originPos + offset;
+                }
+            }
+            // Snaps back to the saved origin when done.
+            if (time >= duration)
+            {
+                shaking = false;
+                if (rectTransform != null)
+                {
+                    rectTransform.localPosition = originPos;
+                }
+                else
+                {
+                    transform.localPosition = originPos;
+                }
+            }
+        }
+    }
+
+    public void Wake()
+    {
+        originPos = rectTransform != null ? rectTransform.localPosition : transform.localPosition;
+        shakeTime = 0;
+        time = 0;
+        shaking = true;
+    }
+    public void Wake(float intensity)
+    {
+        originPos = rectTransform != null ? rectTransform.localPosition : transform.localPosition;
+        // Multiplies the stored intensity, so repeated calls compound and never restore the
+        // original.
+        this.intensity *= intensity;
+        shakeTime = 0;
+        time = 0;
+        shaking = true;
+    }
+
+    public void Sleep()
+    {
+        shaking = false;
+    }
+}
