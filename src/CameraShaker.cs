@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenroFen.Core;
 
 public class CameraShaker : MonoBehaviour
 {

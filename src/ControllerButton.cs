@@ -14,5 +14,5 @@ public enum ControllerButton
     LStickButton, RStickButton,
     Select,
     Start,
-
+    MAX
 }

@@ -1,4 +1,3 @@
-using FenroFen.Core;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

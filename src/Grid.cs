@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FenroFen.Core;
 using UnityEngine;
 using Color = UnityEngine.Color;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.Events;
-using FenroFen.Core;
 
 /// <summary>
 /// Knight move: it waits, rises with its collider off, lands on the target tile by animation event,
@@ -81,6 +80,7 @@ public class HorseMover : MonoBehaviour
     public void Move(Tile targetTile)
     {
         _targetTile = targetTile;
+        _targetTile.knightIncoming = true;
 
         _delayBeforeMovingTimer.Start();
         Singleton<FmodManager>.singleInstance.PlayOneShot(FmodEventsTags.Piece_Activating);

@@ -5,5 +5,6 @@ public enum InputType
 {
     Press,
     Hold,
-    Release
+    Release,
+    MAX
 }

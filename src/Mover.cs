@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using UnityEngine.Events;
-using FenroFen.Core;
 
 /// <summary>
 /// Sliding piece: delay, accelerate along one direction until a hit or the pawn limit, ease onto a

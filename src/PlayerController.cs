@@ -1,4 +1,3 @@
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -155,11 +154,11 @@ public class PlayerController : MonoBehaviour
             PlayerGun.Shoot();
             Animator.SetBool("Shooting", true);
         }
-        if (button == ControllerButton.TriggerLeft && type == InputType.Down)
+        if (button == ControllerButton.TriggerLeft && type == InputType.Press)
         {
             PlayerMovement.Dash();
         }
-        if (button == ControllerButton.ButtonRight && type == InputType.Down)
+        if (button == ControllerButton.ButtonRight && type == InputType.Press)
         {
             PlayerSummon.Summon();
         }

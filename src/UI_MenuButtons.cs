@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Main menu: player 0 moves through three vertical buttons, where index 2 quits and the others
@@ -61,7 +60,7 @@ public class UI_MenuButtons : MonoBehaviour
         if (id != 0 || !canSelect)
             return;
 
-        if (type == InputType.Down)
+        if (type == InputType.Press)
         {
             switch (currentSelectionIndex)
             {
