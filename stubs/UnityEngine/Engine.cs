@@ -84,8 +84,10 @@ namespace UnityEngine
             // Objects that OnDestroy makes during the unload go too.
             while (objects.Exists(go => !go.destroyed && !kept.Contains(go)))
             {
-                foreach (var go in objects.ToArray())
+                // Latest first, as prefabs that OnDestroy copies were made before their users.
+                for (int i = objects.Count - 1; i >= 0; i--)
                 {
+                    var go = objects[Math.Min(i, objects.Count - 1)];
                     if (!go.destroyed && !kept.Contains(go) && go.transform.parent is null) DestroyNow(go);
                 }
             }
@@ -115,14 +117,17 @@ namespace UnityEngine
                 pendingScene = null;
                 LoadScene(name);
             }
-            if (quitRequested && !HasQuit)
+            if (quitRequested && !HasQuit) Quit();
+        }
+
+        /// <summary>Sends OnApplicationQuit to every behaviour; the host then stops.</summary>
+        public static void Quit()
+        {
+            foreach (var mb in behaviours.ToArray())
             {
-                foreach (var mb in behaviours.ToArray())
-                {
-                    if (mb.awoken && !mb.destroyed) Send(mb, "OnApplicationQuit");
-                }
-                HasQuit = true;
+                if (mb.awoken && !mb.destroyed) Send(mb, "OnApplicationQuit");
             }
+            HasQuit = true;
         }
 
         internal static void RequestScene(string name) => pendingScene = name;
