@@ -1,0 +1,94 @@
+using System.Collections.Generic;
+using System.Linq;
+using FMODUnity;
+using UnityEngine;
+using Xunit;
+using static Game;
+
+/// <summary>The rules that the kings' jobs rest on.</summary>
+public class KingTests
+{
+    static int Shots => RuntimeManager.Record.Count(l => l == "one-shot event:/Beam_Shot");
+
+    [Fact]
+    public void TheGunFiresAtItsCooldownRate()
+    {
+        Fight();
+        Pad(0).rightStick.Set(new Vector2(0, 1));
+        Engine.Step();
+        Pad(0).rightTrigger.Set(true);
+        Engine.Run(1f);
+        Assert.Equal(4, Shots);
+    }
+
+    [Fact]
+    public void ABulletPassesItsOwnKingAndItsKnockbackDecaysToItsFloor()
+    {
+        Fight();
+        Pad(0).rightStick.Set(new Vector2(1, 1));
+        Engine.Step();
+        Press(Pad(0).rightTrigger);
+        var bullet = Engine.Objects.Single(o => o.name == "Bullet(Clone)");
+        Assert.True(bullet.GetComponent<BoxCollider2D>().transform.position.x < 0.4f);
+        Assert.True(RunUntil(() => Played(FmodEventsTags.Beam_Impact), 2f));
+        Near(2f, King(1).Velocity.magnitude, 0.01f);
+    }
+
+    [Fact]
+    public void DragStopsAnAxisRatherThanFlipIt()
+    {
+        Fight();
+        King(0).GetHit(new Vector2(0.2f, 0.2f));
+        Engine.Step();
+        Assert.Equal(0f, King(0).Velocity.x);
+        Assert.Equal(0f, King(0).Velocity.y);
+        Assert.True(King(0).transform.position.x >= 0f);
+    }
+
+    [Fact]
+    public void ADashIsRefusedWithinItsCooldown()
+    {
+        Fight();
+        Press(Pad(0).leftTrigger);
+        Engine.Run(0.4f);
+        var images = Engine.Objects.Count(o => o.name == "AfterImage(Clone)");
+        Press(Pad(0).leftTrigger);
+        Assert.Equal(images, Engine.Objects.Count(o => o.name == "AfterImage(Clone)"));
+    }
+
+    [Fact]
+    public void SummonsFollowTheEarlyMidAndLateListsAndStayOnTheLast()
+    {
+        Fight();
+        var summon = King(0).PlayerSummon;
+        var expected = new List<string> { "Pawn" };
+        expected.AddRange(summon.midGamePieces.Select(p => p.name));
+        expected.AddRange(new[] { "Queen", "Queen" });
+        Assert.Equal(new[] { "Bishop", "Knight", "Rook" }, expected.Skip(1).Take(3).OrderBy(n => n));
+        Pad(0).rightStick.Set(new Vector2(1, 0));
+        foreach (var name in expected)
+        {
+            Engine.Run(2.1f);
+            Press(Pad(0).buttonEast);
+            var piece = Engine.Objects.Single(o => o.name.EndsWith("(Clone)") && o.GetComponent<Piece>() != null);
+            Assert.Equal(name + "(Clone)", piece.name);
+            Object.Destroy(piece);
+            Engine.Run(0.6f);
+        }
+    }
+
+    [Fact]
+    public void NoSummonWithoutAFullGaugeOrAFreeTile()
+    {
+        Fight();
+        Pad(0).rightStick.Set(new Vector2(1, 0));
+        Engine.Run(1f);
+        Press(Pad(0).buttonEast);
+        Place(1, 1, 0);
+        Engine.Run(1.2f);
+        Press(Pad(0).buttonEast);
+        Assert.DoesNotContain(Engine.Objects, o => o.GetComponent<Piece>() != null && o.activeInHierarchy);
+        Assert.True(King(0).PlayerSummon.IsCharged);
+        Assert.False(Played(FmodEventsTags.King_Summoning));
+    }
+}
