@@ -73,19 +73,20 @@ public static class Program
     {
         foreach (var go in Engine.Objects.Where(o => o.activeInHierarchy))
         {
-            var sprite = go.GetComponent<SpriteRenderer>();
-            var graphic = go.GetComponent<Graphic>();
-            Color color;
-            if (sprite != null && sprite.enabled) color = sprite.color;
-            else if (graphic != null && graphic.enabled) color = graphic.color;
-            else continue;
-            if (color.a <= 0f) continue;
-            string path = go.name;
-            for (var t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-            var p = go.transform.position;
-            string line = $"{path} {F(p.x)} {F(p.y)} {F(color.r)} {F(color.g)} {F(color.b)} {F(color.a)}";
-            if (graphic is Image image && image.fillAmount < 1f) line += " fill=" + F(image.fillAmount);
-            Console.WriteLine(line);
+            foreach (var part in go.GetComponents<Component>())
+            {
+                Color color;
+                if (part is SpriteRenderer sprite && sprite.enabled) color = sprite.color;
+                else if (part is Graphic graphic && graphic.enabled) color = graphic.color;
+                else continue;
+                if (color.a <= 0f) continue;
+                string path = go.name;
+                for (var t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
+                var p = go.transform.position;
+                string line = $"{path} {F(p.x)} {F(p.y)} {F(color.r)} {F(color.g)} {F(color.b)} {F(color.a)}";
+                if (part is Image image && image.fillAmount < 1f) line += " fill=" + F(image.fillAmount);
+                Console.WriteLine(line);
+            }
         }
     }
 }

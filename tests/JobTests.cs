@@ -58,7 +58,7 @@ public class JobTests
         Pad(1).leftStick.Set(new Vector2(-1, 0));
         Engine.Run(1f);
         Assert.InRange(king.position.x, 3.5f, 5f);
-        Assert.Equal(7f, King(0).transform.position.y + 7f, 2);
+        Assert.Equal(Vector3.zero, King(0).transform.position);
         Assert.Contains("one-shot event:/Footsteps", RuntimeManager.Record);
         Engine.Run(3f);
         Near(-0.1f, king.position.x, 0.1f);

@@ -104,6 +104,8 @@ namespace UnityEngine
             return null;
         }
 
+        public T[] GetComponents<T>() => components.FindAll(c => c is T && !c.destroyed).ConvertAll(c => (T)(object)c).ToArray();
+
         /// <summary>Self, then active children depth-first in order.</summary>
         public T[] GetComponentsInChildren<T>()
         {
