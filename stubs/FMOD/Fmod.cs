@@ -34,10 +34,7 @@ namespace FMOD.Studio
     public enum PLAYBACK_STATE
     {
         PLAYING,
-        SUSTAINING,
         STOPPED,
-        STARTING,
-        STOPPING,
     }
 
     public class EventInstance

@@ -220,8 +220,6 @@ namespace UnityEngine
             newParent?.children.Add(this);
         }
 
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
 
         /// <summary>The parent's position plus the local position: no rotation or scale is applied.</summary>
         public Vector3 position
