@@ -136,6 +136,7 @@ namespace UnityEngine
         internal static void Step()
         {
             var newContacts = new HashSet<(Collider2D, Collider2D)>();
+            var solids = Live().FindAll(c => !c.isTrigger);
             foreach (var go in Engine.objects.ToArray())
             {
                 var body = go.GetComponent<Rigidbody2D>();
@@ -147,9 +148,9 @@ namespace UnityEngine
                 foreach (var mine in go.GetComponentsInChildren<Collider2D>())
                 {
                     if (!mine.enabled || mine.isTrigger) continue;
-                    foreach (var other in Live())
+                    foreach (var other in solids)
                     {
-                        if (!other.isTrigger && !InHierarchyOf(other, go) && mine.Overlaps(other, shift))
+                        if (!InHierarchyOf(other, go) && mine.Overlaps(other, shift))
                         {
                             blocker = other;
                             own = mine;
