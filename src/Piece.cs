@@ -61,9 +61,9 @@ public class Piece : MonoBehaviour
     }
     /// <summary>
     /// A piece that is moving but inside a delay window still counts as a target or blocker for
-    /// StraightPawn scans.
+    /// StraightPawn scans. Each piece answers by the mover it has.
     /// </summary>
-    public bool PieceOnDelayState => Mover.DelayBeforeMovingTimerIsActive || Mover.DelayAfterMovingTimerIsActive || Mover.MovementAfterHitTimerIsActive;
+    public bool PieceOnDelayState => this is Horse ? HorsePieceOnDelayState : Mover.DelayBeforeMovingTimerIsActive || Mover.DelayAfterMovingTimerIsActive || Mover.MovementAfterHitTimerIsActive;
     public HorseMover HorseMover
     {
         get
@@ -75,7 +75,7 @@ public class Piece : MonoBehaviour
             return m_HorseMover;
         }
     }
-    public bool HorsePieceOnDelayState => HorseMover.DelayBeforeMovingTimerIsActive || HorseMover.DelayAfterMovingTimerIsActive;
+    public bool HorsePieceOnDelayState => !(this is Horse) ? PieceOnDelayState : HorseMover.DelayBeforeMovingTimerIsActive || HorseMover.DelayAfterMovingTimerIsActive;
     public PieceView PieceView
     {
         get

@@ -19,6 +19,24 @@ public class PieceTests
         Assert.Equal(1, landed);
         Assert.Contains(new[] { first, second }, k => k.transform.position == new Vector3(2, 2, 0) || k.transform.position == new Vector3(4, 2, 0));
     }
+
+    [Fact]
+    public void AKnightSeesAnEnemyPiecePastItsOwnSlidingRook()
+    {
+        Fight();
+        Place(1, 6, 5);
+        var rook = Spawn("Rook", 0, 2, 5);
+        var pawn = Spawn("Pawn", 1, 5, 2);
+        Engine.Run(0.5f);
+        var knight = Spawn("Knight", 0, 3, 3);
+        Engine.Run(0.7f);
+        Place(1, 6, 7);
+        Engine.Run(0.4f);
+        Assert.Equal(Piece.StateMachine.MovingTowardDirection, rook._currentState);
+        Assert.False(rook.PieceOnDelayState);
+        Assert.Equal(Piece.StateMachine.MovingTowardDirection, knight._currentState);
+        Assert.True(RunUntil(() => pawn == null, 1.5f));
+    }
 }
 
 public class PieceRuleTests
