@@ -126,8 +126,8 @@ public abstract class Tweener<T> : MonoBehaviour where T : TweenData
 
     public virtual void Play()
     {
-        // Reuses the last direction and loop type.
-        Play(null, reversed, loopType);
+        // Plays forwards with the last loop type.
+        Play(null, false, loopType);
     }
 
     public void Pause()

@@ -86,6 +86,17 @@ public class TweenerTests
     }
 
     [Fact]
+    public void ABarePlayAfterAReversedOnePlaysForward()
+    {
+        var tweener = Tweener(Data(1));
+        tweener.Play(null, true);
+        Engine.Run(0.2f);
+        tweener.Play();
+        Engine.Run(0.04f);
+        Near(0.2f, X(tweener), 0.001f);
+    }
+
+    [Fact]
     public void PingPongComesBackAndLoopingRestarts()
     {
         var tweener = Tweener(Data(1));
