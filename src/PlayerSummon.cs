@@ -32,7 +32,6 @@ public class PlayerSummon : PlayerComponent
     public GameObject summonPreview;
     public LayerMask tileLayer;
     public Tile TargetSummonTile { get; private set; }
-    Tile PreviousTargetSummonTile { get; set; }
 
     public bool Casting { get;private set; }
 
@@ -90,9 +89,9 @@ public class PlayerSummon : PlayerComponent
         }
 
 
-        // The preview is turned on only when the target tile changes while the gauge is full; it
-        // is then kept following the target below.
-        if (TargetSummonTile != PreviousTargetSummonTile && IsCharged)
+        // The preview is turned on whenever the gauge is full and the target tile is free; it is
+        // then kept following the target below.
+        if (IsCharged)
         {
             if (TargetSummonTile == null)
             {
@@ -121,8 +120,6 @@ public class PlayerSummon : PlayerComponent
         {
             summonPreview.transform.position = TargetSummonTile.transform.position;
         }
-        // Stored so the next frame can tell whether the target has changed.
-        PreviousTargetSummonTile = TargetSummonTile;
     }
 
     void Init()
@@ -182,9 +179,8 @@ public class PlayerSummon : PlayerComponent
             {
                 CurrentPiece = lateGamePieces.Last();
             }
-
-            EventManager.SummonPieceChanged?.Invoke(PlayerController.id, CurrentPiece);
         }
+        EventManager.SummonPieceChanged?.Invoke(PlayerController.id, CurrentPiece);
     }
 
     /// <summary>
@@ -215,5 +211,6 @@ public class PlayerSummon : PlayerComponent
     public void OnCastEnd()
     {
         Casting = false;
+        PlayerController.Animator.SetBool("Casting", false);
     }
 }

@@ -53,13 +53,16 @@ public class UI_PlayerInfos : MonoBehaviour
         summonPiece.sprite = piece.pieceSprite[id];
         summonPieceOutline.sprite = piece.outline;
 
+        summonPiece.GetComponent<ColorTweener>().Stop();
         summonPiece.GetComponent<ColorTweener>().ResetTween(true);
         
         summonPiece.GetComponent<PositionTweener>().Stop();
         summonPiece.GetComponent<PositionTweener>().ResetTween(true);
 
         summonPieceOutline.GetComponent<PositionTweener>().Stop();
+        summonPieceOutline.GetComponent<PositionTweener>().ResetTween(true);
 
+        summonPieceOutline.GetComponent<ColorTweener>().Stop();
         summonPieceOutline.GetComponent<ColorTweener>().ResetTween(true);
     }
 }

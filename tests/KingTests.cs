@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FMODUnity;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game;
 
@@ -74,6 +75,50 @@ public class KingTests
             Assert.Equal(name + "(Clone)", piece.name);
             Object.Destroy(piece);
             Engine.Run(0.6f);
+        }
+    }
+
+    /// <summary>
+    /// Summons with the aim resting on tile 1,0 as soon as the gauge is full, and clears the tile.
+    /// Tells whether the preview showed before the summon.
+    /// </summary>
+    static bool SummonWhenCharged()
+    {
+        Assert.True(RunUntil(() => King(0).PlayerSummon.IsCharged, 2.2f));
+        Engine.Step();
+        bool previewed = King(0).PlayerSummon.summonPreview.activeSelf;
+        Press(Pad(0).buttonEast);
+        Object.Destroy(Engine.Objects.Single(o => o.name.EndsWith("(Clone)") && o.GetComponent<Piece>() != null));
+        return previewed;
+    }
+
+    [Fact]
+    public void EverySummonLocksTheKingForTheWholeCastClip()
+    {
+        Fight();
+        Pad(0).rightStick.Set(new Vector2(1, 0));
+        for (int i = 0; i < 4; i++)
+        {
+            SummonWhenCharged();
+            Engine.Run(0.44f);
+            Assert.True(King(0).PlayerSummon.Casting);
+            Engine.Run(0.04f);
+            Assert.False(King(0).PlayerSummon.Casting);
+        }
+    }
+
+    [Fact]
+    public void AFullGaugePreviewsOnTheRestingAimAndEachSummonPutsTheNextPieceAtRest()
+    {
+        Fight();
+        var images = new[] { Find("Canvas/Player Infos 0/Next Piece"), Find("Canvas/Player Infos 0/Next Piece Outline") };
+        Pad(0).rightStick.Set(new Vector2(1, 0));
+        for (int i = 0; i < 6; i++)
+        {
+            Assert.True(SummonWhenCharged());
+            Engine.Run(1f);
+            Assert.All(images, image => Assert.Equal(Vector3.zero, image.transform.localPosition));
+            Assert.All(images, image => Assert.Equal(1f, image.GetComponent<Image>().color.a));
         }
     }
 
