@@ -68,7 +68,10 @@ public static class Program
 
     static string F(float value) => value.ToString("0.00", CultureInfo.InvariantCulture);
 
-    /// <summary>One line for each visible sprite, image or text: path, world x y, colour, and fill when below 1.</summary>
+    /// <summary>
+    /// One line for each visible sprite, image or text: path, world x y, colour, and fill when below
+    /// 1; then the camera's x y.
+    /// </summary>
     public static void Show()
     {
         foreach (var go in Engine.Objects.Where(o => o.activeInHierarchy))
@@ -88,5 +91,7 @@ public static class Program
                 Console.WriteLine(line);
             }
         }
+        var camera = Engine.Objects.FirstOrDefault(o => o.name == "Main Camera")?.transform.position;
+        if (camera != null) Console.WriteLine($"Main Camera {F(camera.Value.x)} {F(camera.Value.y)}");
     }
 }

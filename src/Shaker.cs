@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Jitters local position around the spot saved by Wake, with the curve damping the offset over
-/// duration.
+/// Jitters local position around the spot saved by the Wake that starts a shake (a Wake during a
+/// shake keeps it), with the curve damping the offset over duration.
 /// </summary>
 public class Shaker : MonoBehaviour
 {
@@ -66,14 +66,14 @@ public class Shaker : MonoBehaviour
 
     public void Wake()
     {
-        originPos = rectTransform != null ? rectTransform.localPosition : transform.localPosition;
+        if (!shaking) originPos = rectTransform != null ? rectTransform.localPosition : transform.localPosition;
         shakeTime = 0;
         time = 0;
         shaking = true;
     }
     public void Wake(float intensity)
     {
-        originPos = rectTransform != null ? rectTransform.localPosition : transform.localPosition;
+        if (!shaking) originPos = rectTransform != null ? rectTransform.localPosition : transform.localPosition;
         // Multiplies the stored intensity, so repeated calls compound and never restore the
         // original.
         this.intensity *= intensity;

@@ -193,6 +193,22 @@ public class MotionTests
         shaker.Wake(2);
         Assert.Equal(4f, shaker.intensity.x);
     }
+
+    [Fact]
+    public void AWakeDuringAShakeKeepsTheFirstOrigin()
+    {
+        Engine.Reset();
+        var go = new GameObject("s");
+        var shaker = go.AddComponent<Shaker>();
+        shaker.intensity = new Vector2(1, 1);
+        shaker.duration = 0.1f;
+        shaker.curve = AnimationCurve.Linear(0, 0, 1, 0);
+        shaker.Wake();
+        Engine.Step();
+        shaker.Wake();
+        Engine.Run(0.12f);
+        Assert.Equal(Vector3.zero, go.transform.localPosition);
+    }
 }
 
 public class GridTests
