@@ -47,6 +47,16 @@ public class KingTests
     }
 
     [Fact]
+    public void AKingWalkingDiagonallyIntoAWallSlidesAlongIt()
+    {
+        Fight();
+        Pad(0).leftStick.Set(new Vector2(1, -1));
+        Engine.Run(0.5f);
+        Assert.True(King(0).transform.position.x > 0.5f);
+        Assert.InRange(King(0).transform.position.y, -0.1f, 0f);
+    }
+
+    [Fact]
     public void ADashIsRefusedWithinItsCooldown()
     {
         Fight();

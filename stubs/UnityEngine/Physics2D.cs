@@ -1,6 +1,7 @@
 // Stands in for Unity's 2D physics (UnityEngine): axis-aligned boxes, no solver and no rotation.
-// Bodies move to their MovePosition target unless a solid box would then overlap another one;
-// contacts and trigger overlaps raise OnCollisionEnter2D and OnTriggerEnter2D.
+// Bodies move to their MovePosition target unless a solid box would then overlap another one, and
+// then by the x or y part of the move alone where that is free; contacts and trigger overlaps raise
+// OnCollisionEnter2D and OnTriggerEnter2D.
 using System;
 using System.Collections.Generic;
 
@@ -133,6 +134,20 @@ namespace UnityEngine
             return false;
         }
 
+        /// <summary>The first solid box that one of the body's own would overlap, moved by shift.</summary>
+        static Collider2D Blocker(GameObject go, Vector2 shift, List<Collider2D> solids, out Collider2D own)
+        {
+            foreach (var mine in go.GetComponentsInChildren<Collider2D>())
+            {
+                if (!mine.enabled || mine.isTrigger) continue;
+                own = mine;
+                var other = solids.Find(o => !InHierarchyOf(o, go) && mine.Overlaps(o, shift));
+                if (other != null) return other;
+            }
+            own = null;
+            return null;
+        }
+
         internal static void Step()
         {
             var newContacts = new HashSet<(Collider2D, Collider2D)>();
@@ -144,25 +159,19 @@ namespace UnityEngine
                 var target = body.target.Value;
                 body.target = null;
                 var shift = target - (Vector2)go.transform.position;
-                Collider2D blocker = null, own = null;
-                foreach (var mine in go.GetComponentsInChildren<Collider2D>())
-                {
-                    if (!mine.enabled || mine.isTrigger) continue;
-                    foreach (var other in solids)
-                    {
-                        if (!InHierarchyOf(other, go) && mine.Overlaps(other, shift))
-                        {
-                            blocker = other;
-                            own = mine;
-                            break;
-                        }
-                    }
-                    if (blocker != null) break;
-                }
+                var blocker = Blocker(go, shift, solids, out var own);
                 if (blocker == null)
                 {
                     go.transform.position = new Vector3(target.x, target.y, go.transform.position.z);
                     continue;
+                }
+                // As the solver lets it, the body slides along what blocks it: its x part or its y
+                // part alone, whichever is free.
+                foreach (var part in new[] { new Vector2(shift.x, 0), new Vector2(0, shift.y) })
+                {
+                    if ((part.x == 0 && part.y == 0) || Blocker(go, part, solids, out _) != null) continue;
+                    go.transform.position += (Vector3)part;
+                    break;
                 }
                 newContacts.Add((own, blocker));
                 if (contacts.Contains((own, blocker))) continue;
