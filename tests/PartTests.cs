@@ -174,16 +174,22 @@ public class MotionTests
         Assert.Equal(10f, easer.GetValue(true));
     }
 
-    [Fact]
-    public void AShakerReturnsToItsOriginAndWakeWithAFactorCompounds()
+    static Shaker MakeShaker()
     {
         Engine.Reset();
-        var go = new GameObject("s");
-        go.transform.localPosition = new Vector3(1, 2, 0);
-        var shaker = go.AddComponent<Shaker>();
+        var shaker = new GameObject("s").AddComponent<Shaker>();
         shaker.intensity = new Vector2(1, 1);
         shaker.duration = 0.1f;
         shaker.curve = AnimationCurve.Linear(0, 0, 1, 0);
+        return shaker;
+    }
+
+    [Fact]
+    public void AShakerReturnsToItsOriginAndWakeWithAFactorCompounds()
+    {
+        var shaker = MakeShaker();
+        var go = shaker.gameObject;
+        go.transform.localPosition = new Vector3(1, 2, 0);
         shaker.Wake();
         Engine.Step();
         Assert.NotEqual(new Vector3(1, 2, 0), go.transform.localPosition);
@@ -197,17 +203,12 @@ public class MotionTests
     [Fact]
     public void AWakeDuringAShakeKeepsTheFirstOrigin()
     {
-        Engine.Reset();
-        var go = new GameObject("s");
-        var shaker = go.AddComponent<Shaker>();
-        shaker.intensity = new Vector2(1, 1);
-        shaker.duration = 0.1f;
-        shaker.curve = AnimationCurve.Linear(0, 0, 1, 0);
+        var shaker = MakeShaker();
         shaker.Wake();
         Engine.Step();
         shaker.Wake();
         Engine.Run(0.12f);
-        Assert.Equal(Vector3.zero, go.transform.localPosition);
+        Assert.Equal(Vector3.zero, shaker.transform.localPosition);
     }
 }
 
