@@ -57,6 +57,25 @@ public class KingTests
     }
 
     [Fact]
+    public void AKingThatASummonedPieceOverlapsWalksOffItButNotBackIntoIt()
+    {
+        Fight();
+        Pad(0).leftStick.Set(new Vector2(1, 0));
+        Engine.Run(0.06f);
+        Pad(0).leftStick.Set(new Vector2(0, 0));
+        Pad(0).rightStick.Set(new Vector2(1, 0));
+        Assert.True(RunUntil(() => King(0).PlayerSummon.IsCharged, 2.2f));
+        Press(Pad(0).buttonEast);
+        Engine.Run(1f);
+        Pad(0).leftStick.Set(new Vector2(0, 1));
+        Engine.Run(1f);
+        Assert.True(King(0).transform.position.y > 2f);
+        Pad(0).leftStick.Set(new Vector2(0, -1));
+        Engine.Run(1f);
+        Assert.InRange(King(0).transform.position.y, 0.8f, 0.86f);
+    }
+
+    [Fact]
     public void ADashIsRefusedWithinItsCooldown()
     {
         Fight();

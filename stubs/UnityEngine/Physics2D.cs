@@ -1,7 +1,8 @@
 // Stands in for Unity's 2D physics (UnityEngine): axis-aligned boxes, no solver and no rotation.
 // Bodies move to their MovePosition target unless a solid box would then overlap another one, and
-// then by the x or y part of the move alone where that is free; contacts and trigger overlaps raise
-// OnCollisionEnter2D and OnTriggerEnter2D.
+// then by the x or y part of the move alone where that is free. A solid box that the body already overlaps
+// blocks only a move that brings their centres closer, so overlapping bodies can part. Contacts and trigger
+// overlaps raise OnCollisionEnter2D and OnTriggerEnter2D.
 using System;
 using System.Collections.Generic;
 
@@ -33,6 +34,7 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
+        internal virtual Vector2 Center => transform.position;
         internal virtual bool Overlaps(Collider2D other, Vector2 shift) => false;
         internal virtual bool Meets(Vector2 start, Vector2 end, out float along) { along = 0; return false; }
     }
@@ -42,7 +44,7 @@ namespace UnityEngine
         public Vector2 size = new Vector2(1, 1);
         public Vector2 offset;
 
-        Vector2 Center => (Vector2)transform.position + offset;
+        internal override Vector2 Center => (Vector2)transform.position + offset;
 
         /// <summary>Strict: boxes whose edges only touch do not overlap.</summary>
         internal override bool Overlaps(Collider2D other, Vector2 shift)
@@ -134,14 +136,16 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>The first solid box that one of the body's own would overlap, moved by shift.</summary>
+        /// <summary>The first solid box that one of the body's own would overlap, moved by shift; one that it already
+        /// overlaps only when the shift brings their centres closer.</summary>
         static Collider2D Blocker(GameObject go, Vector2 shift, List<Collider2D> solids, out Collider2D own)
         {
             foreach (var mine in go.GetComponentsInChildren<Collider2D>())
             {
                 if (!mine.enabled || mine.isTrigger) continue;
                 own = mine;
-                var other = solids.Find(o => !InHierarchyOf(o, go) && mine.Overlaps(o, shift));
+                var other = solids.Find(o => !InHierarchyOf(o, go) && mine.Overlaps(o, shift) && !(mine.Overlaps(o, new Vector2(0, 0))
+                    && shift.x * (mine.Center.x - o.Center.x) + shift.y * (mine.Center.y - o.Center.y) >= 0));
                 if (other != null) return other;
             }
             own = null;
