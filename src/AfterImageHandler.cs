@@ -82,9 +82,8 @@ public class AfterImageHandler : PlayerComponent
         afterImage.GetComponent<SpriteRenderer>().sprite = sprite;
         afterImage.gameObject.SetActive(true);
         afterImage.transform.position = transform.position;
-        // Each copy is destroyed after 1 second whatever afterImageDuration is, so longer fades
-        // are cut off.
-        Destroy(afterImage.gameObject, 1f);
+        // Each copy is destroyed once its fade has run.
+        Destroy(afterImage.gameObject, afterImageDuration);
 
         // Only the first tween entry is set, so the prefab's ColorTweener needs at least one.
         afterImage.GetComponent<ColorTweener>().SetDuration(afterImageDuration);

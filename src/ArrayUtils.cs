@@ -6,8 +6,7 @@ public static class ArrayUtils
     {
         for (int i = 0; i < array.Length; i++)
         {
-            // Throws on a null element for reference types.
-            if (array[i].Equals(target))
+            if (Equals(array[i], target))
             {
                 return true;
             }
@@ -76,7 +75,7 @@ public static class ArrayUtils
     {
         for (int i = 0; i < array.Length; i++)
         {
-            if (array[i].Equals(target))
+            if (Equals(array[i], target))
             {
                 return i;
             }

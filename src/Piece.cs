@@ -153,6 +153,7 @@ public class Piece : MonoBehaviour
         if (hit.transform == null)
         {
             Debug.LogError("Tile not found");
+            return;
         }
 
         Tile tile = hit.transform.GetComponentInChildren<Tile>();

@@ -86,11 +86,13 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Destruction counts as death: spawns the particle, raises PlayerDeath and awards the win to
-    /// the other player (id 0 gives 1, any other id gives 0).
+    /// Destruction counts as death, unless the scene is unloading or the application quits: spawns
+    /// the particle, raises PlayerDeath and awards the win to the other player (id 0 gives 1, any
+    /// other id gives 0).
     /// </summary>
     private void OnDestroy()
     {
+        if (!gameObject.scene.isLoaded) return;
         // Vector3.back moves the particle one unit toward the camera so it draws in front of the
         // player.
         Instantiate(deathParticle).transform.position = transform.position + Vector3.back;

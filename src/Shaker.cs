@@ -7,6 +7,7 @@ using UnityEngine;
 public class Shaker : MonoBehaviour
 {
     public Vector2 intensity;
+    private float intensityFactor = 1;
     public float duration;
     private float time;
 
@@ -35,7 +36,7 @@ public class Shaker : MonoBehaviour
             shakeTime += Time.deltaTime;
             if (shakeTime >= shakeDelay)
             {
-                var offset = new Vector3(Random.Range(-intensity.x, intensity.x), Random.Range(-intensity.y, intensity.y), 0);
+                var offset = new Vector3(Random.Range(-intensity.x, intensity.x), Random.Range(-intensity.y, intensity.y), 0) * intensityFactor;
                 // A curve value of 1 pulls the offset fully back to the origin.
                 offset.x = Mathf.Lerp(offset.x, 0, curve.Evaluate(time / duration));
                 offset.y = Mathf.Lerp(offset.y, 0, curve.Evaluate(time / duration));
@@ -67,6 +68,7 @@ public class Shaker : MonoBehaviour
     public void Wake()
     {
         if (!shaking) originPos = rectTransform != null ? rectTransform.localPosition : transform.localPosition;
+        intensityFactor = 1;
         shakeTime = 0;
         time = 0;
         shaking = true;
@@ -74,9 +76,8 @@ public class Shaker : MonoBehaviour
     public void Wake(float intensity)
     {
         if (!shaking) originPos = rectTransform != null ? rectTransform.localPosition : transform.localPosition;
-        // Multiplies the stored intensity, so repeated calls compound and never restore the
-        // original.
-        this.intensity *= intensity;
+        // Scales the stored intensity for this shake only; a plain Wake shakes at it again.
+        intensityFactor = intensity;
         shakeTime = 0;
         time = 0;
         shaking = true;

@@ -54,10 +54,9 @@ public abstract class Tweener<T> : MonoBehaviour where T : TweenData
     {
         if (IsPlaying)
         {
-            // Applied before time advances, so each tween's final frame is drawn at a progress
-            // just short of 1.
-            InterpolateTween(CurrentTween, reversed ? 1f - CurrentTween.GetProgress(tweenTime) : CurrentTween.GetProgress(tweenTime));
+            // Time advances first, so each tween's final frame is drawn at its full duration.
             tweenTime += unscaled ? Time.unscaledDeltaTime : Time.deltaTime;
+            InterpolateTween(CurrentTween, reversed ? 1f - CurrentTween.GetProgress(tweenTime) : CurrentTween.GetProgress(tweenTime));
             if (tweenTime >= CurrentTween.duration)
             {
                 CurrentTween.OnTweenEndAction?.Invoke();
@@ -90,7 +89,7 @@ public abstract class Tweener<T> : MonoBehaviour where T : TweenData
                             }
                             return;
                         case TweenLoopTypes.Looping:
-                            // The restart snaps the first tween back to progress 0.
+                            // The restart snaps back to the start of the direction it plays in.
                             ResetTween(true);
                             return;
                     }
@@ -145,11 +144,11 @@ public abstract class Tweener<T> : MonoBehaviour where T : TweenData
     public void ResetTween(bool resetInterpolation = false)
     {
         tweenTime = 0;
-        tweenDataIndex = 0;
+        tweenDataIndex = reversed ? tweenDatas.Count - 1 : 0;
         onTweenEndAction = null;
         if (resetInterpolation)
         {
-            InterpolateTween(CurrentTween, 0);
+            InterpolateTween(CurrentTween, reversed ? 1 : 0);
         }
     }
 

@@ -189,6 +189,9 @@ public class JobTests
         var input = InputManager.singleInstance;
         var game = GameManager.singleInstance;
         var camera = Find("Main Camera").transform;
+        var deaths = 0;
+        System.Action died = () => deaths++;
+        EventManager.PlayerDeath += died;
         Place(1, 3, 6);
         Spawn("Rook", 0, 3, 2);
         Assert.True(RunUntil(() => King(1) == null, 4f));
@@ -206,6 +209,8 @@ public class JobTests
         Assert.NotNull(GameManager.singleInstance);
         Assert.Same(input, Assert.Single(Object.FindObjectsOfType<InputManager>()));
         Assert.True(Find("Canvas/Menu/Title").activeInHierarchy);
+        EventManager.PlayerDeath -= died;
+        Assert.Equal(1, deaths);
     }
 
     [Fact]

@@ -80,7 +80,7 @@ public class KingTests
     {
         Fight();
         Press(Pad(0).leftTrigger);
-        Engine.Run(0.4f);
+        Engine.Run(0.7f);
         var images = Engine.Objects.Count(o => o.name == "AfterImage(Clone)");
         Press(Pad(0).leftTrigger);
         Assert.Equal(images, Engine.Objects.Count(o => o.name == "AfterImage(Clone)"));

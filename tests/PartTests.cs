@@ -77,12 +77,13 @@ public class TweenerTests
         var tweener = Tweener(Data(1));
         tweener.Play();
         Engine.Run(0.04f);
-        Near(0.2f, X(tweener), 0.001f);
+        Near(0.4f, X(tweener), 0.001f);
         tweener.Play(null, true);
         Engine.Run(0.04f);
-        Near(0.8f, X(tweener), 0.001f);
+        Near(0.6f, X(tweener), 0.001f);
         Engine.Run(0.1f);
         Assert.False(tweener.IsPlaying);
+        Assert.Equal(0f, X(tweener));
     }
 
     [Fact]
@@ -93,7 +94,7 @@ public class TweenerTests
         Engine.Run(0.2f);
         tweener.Play();
         Engine.Run(0.04f);
-        Near(0.2f, X(tweener), 0.001f);
+        Near(0.4f, X(tweener), 0.001f);
     }
 
     [Fact]
@@ -109,7 +110,7 @@ public class TweenerTests
         tweener.Play(null, false, TweenLoopTypes.Looping);
         Engine.Run(0.18f);
         Assert.True(tweener.IsPlaying);
-        Assert.InRange(X(tweener), 0.1f, 0.5f);
+        Assert.InRange(X(tweener), 0.3f, 0.7f);
     }
 
     [Fact]
@@ -119,7 +120,7 @@ public class TweenerTests
         var ended = 0;
         tweener.Play(() => ended++, false, TweenLoopTypes.Looping, 0.2f);
         Engine.Run(0.18f);
-        Assert.InRange(X(tweener), 1.1f, 1.5f);
+        Assert.InRange(X(tweener), 1.3f, 1.7f);
         Engine.Run(0.5f);
         Assert.Equal(1, ended);
     }
@@ -185,7 +186,7 @@ public class MotionTests
     }
 
     [Fact]
-    public void AShakerReturnsToItsOriginAndWakeWithAFactorCompounds()
+    public void AShakerReturnsToItsOriginAndWakeWithAFactorScalesOnlyThatShake()
     {
         var shaker = MakeShaker();
         var go = shaker.gameObject;
@@ -197,7 +198,13 @@ public class MotionTests
         Assert.Equal(new Vector3(1, 2, 0), go.transform.localPosition);
         shaker.Wake(2);
         shaker.Wake(2);
-        Assert.Equal(4f, shaker.intensity.x);
+        Engine.Run(0.1f);
+        shaker.Wake();
+        for (int i = 0; i < 4; i++)
+        {
+            Engine.Step();
+            Assert.InRange(go.transform.localPosition.x, 0f, 2f);
+        }
     }
 
     [Fact]

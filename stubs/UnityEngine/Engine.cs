@@ -43,6 +43,7 @@ namespace UnityEngine
         internal static int frameCount;
         internal static double time;
         internal static bool quitRequested;
+        internal static bool unloading;
 
         public static string ActiveScene { get; private set; }
         /// <summary>True once Application.Quit has run OnApplicationQuit: the host stops.</summary>
@@ -81,6 +82,7 @@ namespace UnityEngine
 
         static void DestroyScene()
         {
+            unloading = true;
             // Objects that OnDestroy makes during the unload go too.
             while (objects.Exists(go => !go.destroyed && !kept.Contains(go)))
             {
@@ -91,6 +93,7 @@ namespace UnityEngine
                     if (!go.destroyed && !kept.Contains(go) && go.transform.parent is null) DestroyNow(go);
                 }
             }
+            unloading = false;
         }
 
         public static void Run(float seconds)
@@ -415,6 +418,8 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name;
+        /// <summary>False while the scene's objects are being destroyed to unload it.</summary>
+        public bool isLoaded;
     }
 
     public static class SceneManager

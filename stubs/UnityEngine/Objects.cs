@@ -55,6 +55,7 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; }
         public GameObject gameObject => this;
+        public SceneManagement.Scene scene => new SceneManagement.Scene { name = Engine.ActiveScene, isLoaded = !Engine.unloading };
 
         public GameObject(string name = "New Game Object", params Type[] components)
         {
