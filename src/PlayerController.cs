@@ -86,9 +86,8 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// Destruction counts as death, unless the scene is unloading or the application quits: spawns
-    /// the particle, raises PlayerDeath and awards the win to the other player (id 0 gives 1, any
-    /// other id gives 0).
+    /// Destruction counts as death unless its scene is unloading: spawns the particle, raises
+    /// PlayerDeath and awards the win to the other player (id 0 gives 1, any other id gives 0).
     /// </summary>
     private void OnDestroy()
     {
