@@ -69,8 +69,8 @@ public class PlayerSummon : PlayerComponent
         // Takes the point one unit along the aim direction; subtracting Vector3.back moves it one
         // unit along +z, and the line then runs another two units in +z to find the tile under
         // that point.
-        Vector3 dir = transform.position + (Vector3)PlayerController.PlayerGun.AimDir - Vector3.back;
-        var hit = Physics2D.Linecast(dir, dir + Vector3.forward * 2f, tileLayer);
+        Vector3 aimPoint = transform.position + (Vector3)PlayerController.PlayerGun.AimDir - Vector3.back;
+        var hit = Physics2D.Linecast(aimPoint, aimPoint + Vector3.forward * 2f, tileLayer);
         if (hit.transform != null)
         {
             var tile = hit.transform.GetComponent<Tile>();
