@@ -270,15 +270,15 @@ public class Piece : MonoBehaviour
         {
             if (this is Horse)
             {
-                Tile king = (this as Horse)._kingTile;
+                Tile kingTile = (this as Horse)._kingTile;
                 // Only one knight may target a tile. This knight goes back to Idle and looks again
                 // on the next idle step.
-                if (king.knightIncoming)
+                if (kingTile.knightIncoming)
                 {
                     SetIdleState();
                     return;
                 }
-                HorseMover.Move(king);
+                HorseMover.Move(kingTile);
                 return;
             }
 
