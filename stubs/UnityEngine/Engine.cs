@@ -424,7 +424,7 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene { name = Engine.ActiveScene };
+        public static Scene GetActiveScene() => new Scene { name = Engine.ActiveScene, isLoaded = !Engine.unloading };
 
         /// <summary>Loads at the end of the frame.</summary>
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName);

@@ -55,7 +55,7 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; }
         public GameObject gameObject => this;
-        public SceneManagement.Scene scene => new SceneManagement.Scene { name = Engine.ActiveScene, isLoaded = !Engine.unloading };
+        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public GameObject(string name = "New Game Object", params Type[] components)
         {
