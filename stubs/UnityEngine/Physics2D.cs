@@ -97,19 +97,7 @@ namespace UnityEngine
         internal static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         internal static readonly HashSet<(Collider2D, Collider2D)> overlaps = new HashSet<(Collider2D, Collider2D)>();
 
-        static List<Collider2D> Live()
-        {
-            var live = new List<Collider2D>();
-            foreach (var go in Engine.objects)
-            {
-                if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (var c in go.components)
-                {
-                    if (c is Collider2D col && col.enabled && !col.destroyed) live.Add(col);
-                }
-            }
-            return live;
-        }
+        static List<Collider2D> Live() => new List<Collider2D>(Object.FindObjectsOfType<Collider2D>()).FindAll(c => c.enabled);
 
         /// <summary>The first collider whose layer is in the mask that the segment meets, nearest to start; triggers count.</summary>
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
