@@ -66,6 +66,9 @@ public static class Program
         return target as ButtonControl ?? throw new ArgumentException("no button " + name);
     }
 
+    /// <summary>The object's name after its parents' names, joined by "/".</summary>
+    public static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+
     static string F(float value) => value.ToString("0.00", CultureInfo.InvariantCulture);
 
     /// <summary>
@@ -83,10 +86,8 @@ public static class Program
                 else if (part is Graphic graphic && graphic.enabled) color = graphic.color;
                 else continue;
                 if (color.a <= 0f) continue;
-                string path = go.name;
-                for (var t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
                 var p = go.transform.position;
-                string line = $"{path} {F(p.x)} {F(p.y)} {F(color.r)} {F(color.g)} {F(color.b)} {F(color.a)}";
+                string line = $"{Path(go)} {F(p.x)} {F(p.y)} {F(color.r)} {F(color.g)} {F(color.b)} {F(color.a)}";
                 if (part is Image image && image.fillAmount < 1f) line += " fill=" + F(image.fillAmount);
                 Console.WriteLine(line);
             }

@@ -20,9 +20,7 @@ public static class Game
         Engine.Step();
     }
 
-    public static GameObject Find(string path) => Engine.Objects.FirstOrDefault(o => Path(o) == path);
-
-    static string Path(GameObject go) => go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+    public static GameObject Find(string path) => Engine.Objects.FirstOrDefault(o => Program.Path(o) == path);
 
     public static PlayerController King(int id) => GameManager.singleInstance.players[id].GetComponent<PlayerController>();
 
